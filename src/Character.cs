@@ -6,14 +6,7 @@ using System.Collections.Generic;
 /// </summary>
 public class Character : InteractableObject
 {
-    //character objects
-    [System.NonSerialized]public GameObject grabTarget;//the fighter being grabbed
-
     //hit stuff
-    [System.NonSerialized]public List<string> staleMoveQueue = new List<string>() { string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty };
-    [System.NonSerialized]public string currentAttack = string.Empty;
-    [System.NonSerialized]public bool staled = false;
-    [System.NonSerialized]public GameObject shieldObject;
     [System.NonSerialized]public bool isEarthquakeImmune = false;
 
     //state booleans

@@ -2,12 +2,11 @@ using UnityEngine;
 
 public class Dummy : InteractableObject
 {
-    [System.NonSerialized] public int knockbackResistance = 98;
-
     void Start()
     {
         base.Start();
         damage = 0f;
+        knockbackResistance = 98;
     }
 
     void FixedUpdate()

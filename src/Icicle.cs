@@ -4,12 +4,12 @@ using UnityEngine;
 public class Icicle : InteractableObject
 {
 	[System.NonSerialized] public string startAnimation  = "Init";
-	[System.NonSerialized] public string currentAttack  = "specialSide";
 
 	void Start()
 	{
 		InteractableObjectList.objectList.Add (this);
 		damage = (float) 0;
+		currentAttack = "specialSide";
 		SetAnimation (startAnimation, 0, 0f, true);
 	}
 

@@ -124,10 +124,11 @@ public static class InteractableObjectList
                 }
                 
                 // An active shield absorbs a blockable hitbox before any hurtbox test, so the hit
-                // is filtered but no damage is dealt.
+                // is filtered and costs the shield health instead of dealing damage.
                 if (victim.shieldObject != null && victim.shieldObject.GetComponent<ShieldObject>().activeBool && hitboxObject.GetComponent<HitboxObject>().blockable
                     && hitboxObject.GetComponent<HitboxObject>().CollidesWith(victim.shieldObject.GetComponent<CollisionDetector>()))
                 {
+                    AttackShield(interactingObject, hitboxObject, victim);
                     if (!interactingObject.hitboxFilter.ContainsKey(hitboxID))
                     {
                         interactingObject.hitboxFilter.Add(hitboxID, new List<InteractableObject>());

@@ -3,7 +3,11 @@ using UnityEngine;
 
 public class Lightning : InteractableObject
 {
-	[System.NonSerialized] public string currentAttack = "specialDown";
+	protected override void Start()
+	{
+		currentAttack = "specialDown";
+		base.Start ();
+	}
 
 	void FixedUpdate()
 	{

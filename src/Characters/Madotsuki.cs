@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 namespace Characters {
-	public class Madotsuki : InteractableObject {
+	public class Madotsuki : Character {
 		//Non-Serialized Madotsuki Variable Declaration
 
 		[NonSerialized]
@@ -80,27 +80,15 @@ namespace Characters {
 		public float fastFallMultiplier = 1.5f;
 
 		[NonSerialized]
-		public int knockbackResistance = 98;
-
-		[NonSerialized]
 		public bool lefthanded = true;
-
-		[NonSerialized]
-		protected float shieldScale = 0.125f;
 
 		//Monobehaviour Functions
 
 		protected override void Awake(){
 			base.Awake();
 
-			shieldObject = Instantiate (Resources.Load("Generic/ShieldObject")) as GameObject;
-			shieldObject.GetComponent<ShieldObject>().owner = this.gameObject;
-
-			if(aiControl){
-				shieldObject.GetComponent<ShieldObject>().color = new Color(0.5f,0.5f,0.5f);
-			}else{
-				shieldObject.GetComponent<ShieldObject>().color = new Color(1f,0.5f,0.5f);
-			}
+			shieldScale = 0.125f;
+			knockbackResistance = 98;
 		}
 
 		protected override void Start () {
