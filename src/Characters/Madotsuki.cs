@@ -481,11 +481,11 @@ namespace Characters {
 			if(transform.parent != null){
 				float verticalOffset = 0f;
 				if(transform.parent.gameObject.GetComponent<Madotsuki>().AnimHasTag("throwU") && transform.parent.gameObject.GetComponent<Madotsuki>().currentFrame < 4){
-					if(currentFrame == 1){
+					if(transform.parent.gameObject.GetComponent<Madotsuki>().currentFrame == 1){
 						verticalOffset = 0.12f;
-					}else if(currentFrame == 2){
+					}else if(transform.parent.gameObject.GetComponent<Madotsuki>().currentFrame == 2){
 						verticalOffset = 0.38f;
-					}else if(currentFrame == 3){
+					}else if(transform.parent.gameObject.GetComponent<Madotsuki>().currentFrame == 3){
 						verticalOffset = 0.58f;
 					}
 				}
