@@ -117,8 +117,10 @@ public static class Program
             }
         foreach (InteractableObject fighter in UnityEngine.Object.FindObjectsOfType<InteractableObject>())
         {
-            string animation = fighter.currentAnimation == null ? null : fighter.currentAnimation.name;
-            if (animation != null && !shownAnimations.TryGetValue(fighter, out string shown) || shown != animation)
+            if (fighter.currentAnimation == null)
+                continue;
+            string animation = fighter.currentAnimation.name;
+            if (!shownAnimations.TryGetValue(fighter, out string shown) || shown != animation)
             {
                 shownAnimations[fighter] = animation;
                 changes.Add("  " + Label(fighter) + ": " + animation);
