@@ -35,7 +35,7 @@ public class FighterTests
     [Fact]
     public void JabRaisesTheDamageTextAndTheVictimFlinches()
     {
-        (Madotsuki one, Madotsuki two) = Match.Fighters(-0.3f, 0.3f);
+        (Madotsuki one, Madotsuki two) = Match.Fighters(-1.6f, -1);
         two.Flip();
         Match.Play("Attack");
         Assert.Contains("Standard Attack", Match.Watch(one, 3));
@@ -50,7 +50,7 @@ public class FighterTests
         float[] dealt = new float[2];
         for (int charge = 0; charge < 2; charge++)
         {
-            (Madotsuki one, Madotsuki two) = Match.Fighters(-0.4f, 0.3f);
+            (Madotsuki one, Madotsuki two) = Match.Fighters(-1.7f, -1);
             two.Flip();
             Assert.Contains("Side Smash Charge", Match.Watch(one, 12 + 50 * charge, "Attack Horizontal=1"));
             Assert.Contains("Side Smash", Match.Watch(one, 10));
@@ -72,7 +72,7 @@ public class FighterTests
     [Fact]
     public void SideSpecialThrowsIciclesThatHitAndAreRemoved()
     {
-        (Madotsuki one, Madotsuki two) = Match.Fighters(-1, 0);
+        (Madotsuki one, Madotsuki two) = Match.Fighters(-2, -1);
         two.Flip();
         Match.Play("Special Horizontal=1");
         bool thrown = false;
@@ -139,7 +139,8 @@ public class FighterTests
     [Fact]
     public void JabsFaceToFaceClashAndBothRebound()
     {
-        (Madotsuki one, Madotsuki two) = Match.Fighters(-0.3f, 0.3f);
+        // Far enough apart that the first hitbox to appear reaches only the other hitbox.
+        (Madotsuki one, Madotsuki two) = Match.Fighters(-1.85f, -1);
         Match.Play("Attack");
         for (int frame = 0; frame < 15 && one.currentAnimation.name != "Rebound"; frame++)
             Match.Play("");
