@@ -61,6 +61,17 @@ public class FighterTests
     }
 
     [Fact]
+    public void AHardHitTumblesTheVictimWhoLiesDownUntilItGetsUp()
+    {
+        (Madotsuki one, Madotsuki two) = Match.Fighters(-1.6f, -1);
+        two.Flip();
+        two.damage = 30;
+        Match.Play("Attack Horizontal=1");
+        Assert.Equal(new[] { "Hitstun", "Tumble", "Tumble Landlag", "Lie" }, Match.Watch(two, 240).SkipWhile(name => name != "Hitstun"));
+        Assert.Equal(new[] { "Lie", "LieToNeutral", "Idle" }, Match.Watch(two, 40, "Shield").Take(3));
+    }
+
+    [Fact]
     public void AerialLandsIntoItsLandlag()
     {
         (Madotsuki one, _) = Match.Fighters(0, -3.5f);
