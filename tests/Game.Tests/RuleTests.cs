@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Characters;
 using UnityEngine;
@@ -91,7 +92,7 @@ public class RuleTests
         two.Flip();
         Match.Play("Special Horizontal=1");
         float last = 0;
-        System.Collections.Generic.List<float> hits = new System.Collections.Generic.List<float>();
+        List<float> hits = new List<float>();
         for (int frame = 0; frame < 120; frame++)
         {
             Match.Play("");
