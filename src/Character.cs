@@ -133,11 +133,12 @@ public class Character : InteractableObject
         if (AnimHasTag("grabbed"))
             grabDuration = 90 + damage * 1.7f;
         // Once the animation no longer carries the current attack's tag, the attack is over. It
-        // enters the stale queue only if staled was set.
+        // enters the stale queue only if staled was set, and staled is cleared for the next one.
         if (currentAttack != string.Empty && !AnimHasTag(currentAttack))//updates stale move queue
         {
             if (staled)
                 UpdateStaleMoveQueue(currentAttack);
+            staled = false;
             currentAttack = string.Empty;
         }
         base.AnimationSet(lastAnimation);

@@ -86,6 +86,23 @@ public class RuleTests
     }
 
     [Fact]
+    public void MissedJabsDoNotStaleTheJab()
+    {
+        (Madotsuki one, Madotsuki two) = Match.Fighters(-1.6f, -1);
+        two.Flip();
+        float dealt = 0;
+        for (int jab = 0; jab < 5; jab++)
+        {
+            // Jabs 1 to 3 miss: player 2 stands out of reach.
+            two.transform.position = new Vector3(jab % 4 == 0 ? -1 : 3, -0.2f, 0);
+            float before = two.damage;
+            Match.Play("Attack", "40");
+            dealt = two.damage - before;
+        }
+        Assert.Equal(3 * (1 - 0.08f), dealt, 3);
+    }
+
+    [Fact]
     public void IcicleHitsAfterEarlierOnesLandForLess()
     {
         (Madotsuki one, Madotsuki two) = Match.Fighters(-2, -1);
