@@ -134,7 +134,10 @@ public class Character : InteractableObject
             grabDuration = 90 + damage * 1.7f;
         // Once the animation no longer carries the current attack's tag, the attack is over. It
         // enters the stale queue only if staled was set, and staled is cleared for the next one.
-        if (currentAttack != string.Empty && !AnimHasTag(currentAttack))//updates stale move queue
+        // With no current attack (a grab, pummel or throw) staled is cleared too.
+        if (currentAttack == string.Empty)
+            staled = false;
+        else if (!AnimHasTag(currentAttack))//updates stale move queue
         {
             if (staled)
                 UpdateStaleMoveQueue(currentAttack);

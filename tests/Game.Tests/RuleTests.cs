@@ -103,6 +103,24 @@ public class RuleTests
     }
 
     [Fact]
+    public void AThrowDoesNotStaleTheNextJab()
+    {
+        (Madotsuki one, Madotsuki two) = Grabbed();
+        Assert.Contains("Forward Throw", Match.Watch(one, 12, "Horizontal=1"));
+        Match.Play("150");
+        float dealt = 0;
+        for (int jab = 0; jab < 2; jab++)
+        {
+            // The first jab misses: player 2 stands out of reach.
+            two.transform.position = new Vector3(jab == 0 ? 3 : -1, -0.2f, 0);
+            float before = two.damage;
+            Match.Play("Attack", "40");
+            dealt = two.damage - before;
+        }
+        Assert.Equal(3, dealt, 3);
+    }
+
+    [Fact]
     public void IcicleHitsAfterEarlierOnesLandForLess()
     {
         (Madotsuki one, Madotsuki two) = Match.Fighters(-2, -1);
