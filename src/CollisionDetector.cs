@@ -92,9 +92,11 @@ public class CollisionDetector : MonoBehaviour
                         Overlaps(new Rect(rect1.center.x - rect1.height / 2f, rect1.center.y - rect1.width / 2f, rect1.height, rect1.width));
             }
 
-            // Only rect1's centre is tested against rect0, not the reverse, so one rectangle lying
-            // wholly inside the other is caught only this way round.
+            // Each centre is tested against the other rectangle, so one rectangle lying wholly
+            // inside the other, where no edges cross, is caught either way round.
             if (rect0.Contains(MathHelper.GetRotatedPoint(rect1.center, rect0.center, -rotation0)))//check if unrotated rect1 center is inside rotated rect0
+                return true;
+            if (rect1.Contains(MathHelper.GetRotatedPoint(rect0.center, rect1.center, -rotation1)))
                 return true;
 
             List<Vector2> points0 = new List<Vector2>();

@@ -191,8 +191,9 @@ public class InteractableObject : MonoBehaviour {
 				}
 			}
             // A successful SetAnimation has already set the end time for the new animation, so it
-            // is not set again here.
-            if (!transition) SetFrameEndTime();
+            // is not set again here, unless the end time is still past, as when an animation
+            // transitions to itself and SetAnimation leaves it playing.
+            if (!transition || frameEndTime <= frameCurrentTime) SetFrameEndTime();
         } else {
             // Nothing below runs until the current frame's time is up, so boxes are only rebuilt
             // on frame changes.

@@ -60,6 +60,8 @@ public static class InteractableObjectList
         }
 
         foreach (InteractableObject victim in objectList) {
+            // Each victim is tested afresh; a hit, clash or grab on one does not skip the next.
+            collision = false;
             // Skips self, anything owned by this object, this object's owner, and siblings sharing
             // a non-null owner, so projectiles never hit their own side.
             if (interactingObject == victim || interactingObject.owner == victim.gameObject || victim.owner == interactingObject.gameObject || (interactingObject.owner != null && interactingObject.owner == victim.owner))
@@ -233,14 +235,15 @@ public static class InteractableObjectList
         //Meteor
         else if (angle == 362)
         {
-            // The added 360 marks the angle as absolute. Attack strips it and forces facing to 1.
-            angle = Vector2.Angle(hitbox.transform.position, otherObject.transform.position) + 360;
+            // The angle from the horizontal of the direction from hitbox to target. The added 360
+            // marks it as absolute. Attack strips it and forces facing to 1.
+            angle = Vector2.Angle(new Vector2(1, 0), otherObject.transform.position - hitbox.transform.position) + 360;
         }
         //Spike
         else if (angle == 363)
         {
-            //flipped turnabout-style
-            angle = Vector2.Angle(otherObject.transform.position, hitbox.transform.position) + 360;
+            //flipped turnabout-style: the direction from target back to hitbox
+            angle = Vector2.Angle(new Vector2(1, 0), hitbox.transform.position - otherObject.transform.position) + 360;
         }
 
         return new float[] { knockback, angle };

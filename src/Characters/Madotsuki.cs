@@ -515,6 +515,26 @@ namespace Characters {
 				}
 			}
 
+			//Daze Counter
+			
+			if(dazeTime > 0){
+				dazeTime -= 1;
+				
+				// Presses and taps each take off one extra daze tick, and the value never goes
+				// below 0. This runs before the one-frame inputs and tap counters are reset below.
+				if(inputStandardAttack || inputSpecialAttack || inputShield || inputGrab){
+					dazeTime -= 1;
+				}
+				
+				if(tapCounterList[(int)Inputs.UP] >= tapCounterStart || tapCounterList[(int)Inputs.DOWN] >= tapCounterStart || tapCounterList[(int)Inputs.LEFT] >= tapCounterStart || tapCounterList[(int)Inputs.RIGHT] >= tapCounterStart){
+					dazeTime -= 1;
+				}
+				
+				if(dazeTime < 0){
+					dazeTime = 0;
+				}
+			}
+			
 			//Initialize Special Attacks
 
 			if(!changedByInput && inputSpecialAttack){
@@ -1079,25 +1099,7 @@ namespace Characters {
 				edgeCollider.layer = 2;
 			}
 			
-			//Daze Counter and Wakeup
-			
-			if(dazeTime > 0){
-				dazeTime -= 1;
-				
-				// Presses and taps each take off one extra daze tick, and the value never goes
-				// below 0.
-				if(inputStandardAttack || inputSpecialAttack || inputShield || inputGrab){
-					dazeTime -= 1;
-				}
-				
-				if(tapCounterList[(int)Inputs.UP] >= tapCounterStart || tapCounterList[(int)Inputs.DOWN] >= tapCounterStart || tapCounterList[(int)Inputs.LEFT] >= tapCounterStart || tapCounterList[(int)Inputs.RIGHT] >= tapCounterStart){
-					dazeTime -= 1;
-				}
-				
-				if(dazeTime < 0){
-					dazeTime = 0;
-				}
-			}
+			//Daze Wakeup
 			
 			if(AnimHasTag("daze") && dazeTime <= 0){
 				SetAnimation("Daze Wakeup");

@@ -135,6 +135,12 @@ public class FighterTests
         Assert.Contains("Shield Break Tumble", Match.Watch(one, 500, "Shield"));
         Assert.False(shield.activeBool);
         Assert.Contains("Daze", Match.Watch(one, 300));
+        // 24 frames hold 20 steps; each of the 12 presses takes one more tick off the daze, but
+        // for one that may fall on a frame with no step.
+        int daze = one.dazeTime;
+        for (int frame = 0; frame < 24; frame++)
+            Match.Play(frame % 2 == 0 ? "Attack" : "");
+        Assert.InRange(daze - one.dazeTime, 31, 32);
         Assert.Equal(new[] { "Daze", "Daze Wakeup", "Idle" }, Match.Watch(one, 600).TakeLast(3));
     }
 

@@ -30,4 +30,17 @@ public class MathHelperTests
         Assert.Equal(1, turned.x, 4);
         Assert.Equal(2, turned.y, 4);
     }
+
+    [Fact]
+    public void ASmallBoxInsideALongTurnedOneAwayFromItsCentreCollides()
+    {
+        HitboxObject small = new GameObject("Small").AddComponent<HitboxObject>();
+        HurtboxObject beam = new GameObject("Beam").AddComponent<HurtboxObject>();
+        small.transform.position = new Vector3(1.5f, 1.5f, 0);
+        small.transform.localScale = new Vector3(0.1f, 0.1f, 1);
+        beam.transform.localScale = new Vector3(5, 0.4f, 1);
+        beam.transform.eulerAngles = new Vector3(0, 0, 45);
+        Assert.True(small.CollidesWith(beam));
+        Assert.True(beam.CollidesWith(small));
+    }
 }

@@ -186,11 +186,31 @@ public class RuleTests
     }
 
     [Fact]
+    public void MeteorAndSpikeLaunchAlongTheLineFromHitboxToTargetAndBack()
+    {
+        (Madotsuki one, Madotsuki two) = Match.Fighters(-1.6f, -1);
+        HitboxObject hitbox = new GameObject("Hitbox").AddComponent<HitboxObject>();
+        hitbox.transform.position = two.transform.position - new Vector3(1, 1, 0);
+        hitbox.angle = 362;
+        Assert.Equal(405, InteractableObjectList.GetKnockbackAndAngle(one, hitbox.gameObject, two, 10, 1)[1], 3);
+        hitbox.angle = 363;
+        Assert.Equal(495, InteractableObjectList.GetKnockbackAndAngle(one, hitbox.gameObject, two, 10, 1)[1], 3);
+    }
+
+    [Fact]
     public void TrainingBoxShowsItsDamageAndComesBackFromOutside()
     {
-        (Madotsuki one, _) = Match.Fighters(-0.6f, 3);
+        // Player 2, facing away, stands by the box, so the one jab reaches both in the same step.
+        (_, Madotsuki two) = Match.Fighters(-0.6f, 0);
         Dummy box = Object.FindObjectsOfType<Dummy>().Single();
-        Match.Play("Attack", "20");
+        two.Flip();
+        box.transform.position = new Vector3(-0.2f, -0.25f, 0);
+        Match.Play("Attack");
+        for (int frame = 0; frame < 15 && box.damage == 0 && two.damage == 0; frame++)
+            Match.Play("");
+        Assert.Equal(3, two.damage);
+        Assert.Equal(3, box.damage);
+        Match.Play("20");
         Assert.Equal("Box damage: 3", Match.Text("BoxDamage"));
         box.transform.position = new Vector3(0, -10.5f, 0);
         Match.Play("2");
