@@ -8,7 +8,7 @@ public class Icicle : InteractableObject
 	void Start()
 	{
 		InteractableObjectList.objectList.Add (this);
-		damage = (float) 0;
+		damage = 0f;
 		currentAttack = "specialSide";
 		SetAnimation (startAnimation, 0, 0f, true);
 	}
@@ -59,7 +59,7 @@ public class Icicle : InteractableObject
 		// is -1.
 		if (currentAnimation.name == "Idle")
 		{
-			rigidbody2D.velocity = new Vector2 (4f * (float) facing, 0f);
+			rigidbody2D.velocity = new Vector2 (4f * facing, 0f);
 		}
 		
 		return returnValue;

@@ -167,11 +167,11 @@ public class InteractableObject : MonoBehaviour {
         // Entering hitstun gives the collider the knockback bounce material; leaving hitstun
         // removes it.
         if (AnimHasTag("hitstun")) {
-            (GetComponent<PolygonCollider2D>() as Collider2D).sharedMaterial = InteractableObjectList.knockbackBouncer;
+            GetComponent<PolygonCollider2D>().sharedMaterial = InteractableObjectList.knockbackBouncer;
             // Assigning the position to itself is kept here with the material change.
             transform.position = transform.position;
         } else if (AnimHasTag("hitstun", lastAnimation)) {
-            (GetComponent<PolygonCollider2D>() as Collider2D).sharedMaterial = null;
+            GetComponent<PolygonCollider2D>().sharedMaterial = null;
             transform.position = transform.position;
         }
 
