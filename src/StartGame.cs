@@ -50,15 +50,15 @@ public class StartGame : MonoBehaviour
 
         // A grab is new only while the target is not yet parented to the grabber. If both grab
         // each other on the same step, both grabs are cancelled.
-        bool spikeGrab = player1Script.grabTarget == player2 && player2.transform.parent != player1.transform;
-        bool headFirstGrab = player2Script.grabTarget == player1 && player1.transform.parent != player2.transform;
+        bool player1Grabs = player1Script.grabTarget == player2 && player2.transform.parent != player1.transform;
+        bool player2Grabs = player2Script.grabTarget == player1 && player1.transform.parent != player2.transform;
 
-        if (spikeGrab && headFirstGrab)
+        if (player1Grabs && player2Grabs)
         {
             player1Script.grabTarget = null;
             player2Script.grabTarget = null;
         }
-        else if (spikeGrab)
+        else if (player1Grabs)
         {
             // SetParent with worldPositionStays false plus a zero localPosition snaps the target
             // onto the grabber.
@@ -74,7 +74,7 @@ public class StartGame : MonoBehaviour
                 player2Script.Flip();
             }
         }
-        else if (headFirstGrab)
+        else if (player2Grabs)
         {
             player1.transform.SetParent(player2.transform, false);
             player1.transform.localPosition = Vector3.zero;
