@@ -86,29 +86,29 @@ public static class InteractableObjectList
                     // damage here.
                     if (hitboxObject.GetComponent<HitboxObject>().clang && victimHitboxObject.GetComponent<HitboxObject>().clang && hitboxObject.GetComponent<HitboxObject>().CollidesWith(victimHitboxObject.GetComponent<HitboxObject>()))
                     {
-                        float soundDamage = GetDamage(interactingObject, hitboxObject, victim);
-                        float victimSoundDamage = GetDamage(victim, victimHitboxObject, interactingObject);
+                        float clashDamage = GetDamage(interactingObject, hitboxObject, victim);
+                        float victimClashDamage = GetDamage(victim, victimHitboxObject, interactingObject);
 
                         // Each side is stopped only if its damage is no more than 9 above the
                         // other's. Example: 15 against 5 stops the 5 side only, and 12 against 5
                         // stops both.
-                        if (soundDamage - 9 <= victimSoundDamage)
+                        if (clashDamage - 9 <= victimClashDamage)
                         {
                             if (hitboxObject.GetComponent<HitboxObject>().rebound && !interactingObject.AnimHasTag("aerial"))
                             {
                                 interactingObject.queuedAnimationTag = "rebound";
-                                interactingObject.queuedAnimationParameter = soundDamage;
+                                interactingObject.queuedAnimationParameter = clashDamage;
                             }
 
                             interactingObject.targetFilterList.Add(victim);
                         }
 
-                        if (victimSoundDamage - 9 <= soundDamage)
+                        if (victimClashDamage - 9 <= clashDamage)
                         {
                             if (victimHitboxObject.GetComponent<HitboxObject>().rebound && !victim.AnimHasTag("aerial"))
                             {
                                 victim.queuedAnimationTag = "rebound";
-                                victim.queuedAnimationParameter = victimSoundDamage;
+                                victim.queuedAnimationParameter = victimClashDamage;
                             }
 
                             victim.targetFilterList.Add(interactingObject);
